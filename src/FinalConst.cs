@@ -17,6 +17,8 @@ namespace MatrixUpdate
         public const int FVM_MCUI = 0, FVM_FDSP = 1, FVM_FMCUII = 2,
                          FVM_FRPM = 3, FVM_FRIO = 4, FVM_FRVA = 5, FVM_FRVC = 6;
         public const int MaxFileWareNum = 3;
+        //update stages: MCU 0, MCU2 1, DSP 2
+        public const int FVM_MCUII = 1;
         //firmware define
         public const int Memory_Max_Package = 33;
         public const int Meory_Per_Packeg_len = 3019;

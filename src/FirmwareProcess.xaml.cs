@@ -240,7 +240,7 @@ namespace MatrixUpdate
 
                                 // Switches Device_ID from the MCU2 address back to backDevice_ID
                                 // before addressing the DSP reset.
-                                if (XCoreData.coreData.firmware_loaded[FinalConst.FVM_FMCUI])
+                                if (XCoreData.coreData.firmware_loaded[FinalConst.FVM_MCUI])
                                 {
                                     XCoreData.coreData.Device_ID = XCoreData.coreData.backDevice_ID;
                                     //重启
@@ -541,7 +541,7 @@ namespace MatrixUpdate
                 }
 
                 // For MCU2 only, every 1024-byte segment is written to the debug output in hex.
-                if (flag == FinalConst.FVM_MCUII)
+                if (flag == FinalConst.FVM_FMCUII)
                 {
                     for (int n = 0; n < XCoreData.coreData.firmware_segment[flag]; n++)
                     {
@@ -583,7 +583,7 @@ namespace MatrixUpdate
         public  string gNumFiles()
         {
             int Num = 0;
-            for (int i = 0; i < FinalConst.Number_Of_Files; i++)
+            for (int i = 0; i < FinalConst.MaxFileWareNum; i++)
             {
                 if (XCoreData.coreData.firmware_loaded[i])
                 {
@@ -633,7 +633,7 @@ namespace MatrixUpdate
         public  string getFirmwareVerStr()
         {
             return string.Format("\nDsp Ver: {1} Mcu Ver: {0}  McuII Ver: {2}",
-                XCoreData.coreData.m_fileWareVer[FinalConst.FVM_FDSP], XCoreData.coreData.m_fileWareVer[FinalConst.FVM_FMCUI],
+                XCoreData.coreData.m_fileWareVer[FinalConst.FVM_FDSP], XCoreData.coreData.m_fileWareVer[FinalConst.FVM_MCUI],
                 XCoreData.coreData.m_fileWareVer[FinalConst.FVM_FMCUII]);
         }
         #endregion
@@ -643,12 +643,12 @@ namespace MatrixUpdate
           
         }
         /// <summary>
-        /// Loads every firmware slot from FVM_FMCUI up to Number_Of_Files and clears the stage
+        /// Loads every firmware slot from FVM_MCUI up to MaxFileWareNum and clears the stage
         /// flags, so each window starts the chain fresh.
         /// </summary>
         public void loadFirmwares()
         {
-            for (int flag = FinalConst.FVM_FMCUI; flag < FinalConst.Number_Of_Files; flag++)
+            for (int flag = FinalConst.FVM_MCUI; flag < FinalConst.MaxFileWareNum; flag++)
             {
                 load_fimwareFile(flag);
             }

@@ -30,7 +30,7 @@ namespace MatrixUpdate
         //0---MCU
         //1---DSP
         //2---MCU 1763
-        public byte[][] m_fileWare = new byte[FinalConst.Number_Of_Files][];//for files loaded from local
+        public byte[][] m_fileWare = new byte[FinalConst.MaxFileWareNum][];//for files loaded from local
 
         //firmware data segment count 
         public int[] firmware_segment = new int[3];
@@ -187,7 +187,7 @@ namespace MatrixUpdate
         }
         public bool isMCUCommFileExist()
         {
-            return firmware_loaded[FinalConst.FVM_FMCUI];
+            return firmware_loaded[FinalConst.FVM_MCUI];
         }
         public void initFirmwareData(int len, int flag)
         {

@@ -1,0 +1,126 @@
+/*
+ * Stand-in for the mixer, a device that cannot be had here. It plays one mixer with an app ID, a
+ * device ID and a name, answers MatrixUpdate's frames on 127.0.0.1, and keeps what it is sent so
+ * that a test can read it back. It checks nothing beyond command and IDs.
+ */
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace MixerDevice
+{
+    public class MixerServer
+    {
+        /// <summary>
+        /// The port that MatrixUpdate connects to.
+        /// </summary>
+        public const int DefaultPort = 5000;
+
+        const byte CMD_Scan = 0x03, CMD_AddressRecall = 0x21;
+        const int AnyID = 0xFFFF;
+
+        public int AppId { get; } = 0x0102;
+        public int DeviceId { get; } = 0x0305;
+        public string Name { get; } = "Matrix Mixer 808";
+        public int Port { get; private set; }
+
+        private readonly TcpListener listener;
+
+        /// <param name="port">0 takes a free port, which Port then tells.</param>
+        public MixerServer(int port)
+        {
+            listener = new TcpListener(IPAddress.Loopback, port);
+        }
+
+        public void Start()
+        {
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            Thread accept = new Thread(acceptLoop);
+            accept.IsBackground = true;
+            accept.Start();
+        }
+
+        public void Stop()
+        {
+            listener.Stop();
+        }
+
+        private void acceptLoop()
+        {
+            try
+            {
+                while (true)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    Thread serve = new Thread(() => serveClient(client));
+                    serve.IsBackground = true;
+                    serve.Start();
+                }
+            }
+            catch (SocketException)
+            {
+                // Stop() ends the listener.
+            }
+        }
+
+        private void serveClient(TcpClient client)
+        {
+            using (client)
+            {
+                NetworkStream stream = client.GetStream();
+                try
+                {
+                    while (true)
+                    {
+                        byte[] head = new byte[5];
+                        stream.ReadExactly(head);
+                        byte[] frame = new byte[(head[3] << 8) + head[4]];
+                        Array.Copy(head, frame, 5);
+                        stream.ReadExactly(frame, 5, frame.Length - 5);
+                        answer(frame, stream);
+                    }
+                }
+                catch (Exception ex) when (ex is IOException || ex is EndOfStreamException || ex is ObjectDisposedException)
+                {
+                    // The program closed the link.
+                }
+            }
+        }
+
+        private void answer(byte[] frame, Stream stream)
+        {
+            int appId = (frame[5] << 8) + frame[6];
+            int devId = (frame[7] << 8) + frame[8];
+            byte cmd = frame[10];
+            if (cmd == CMD_Scan && appId == AnyID && devId == AnyID)
+            {
+                byte[] name = new byte[16];
+                Encoding.ASCII.GetBytes(Name, 0, Math.Min(Name.Length, 16), name, 0);
+                send(stream, CMD_AddressRecall, DeviceId, name);
+            }
+        }
+
+        /// <summary>
+        /// Sends a frame: head, length, the IDs, the command at 10, data from 11, check byte 0 and
+        /// end byte.
+        /// </summary>
+        private void send(Stream stream, byte cmd, int devId, byte[] data)
+        {
+            int len = 13 + data.Length;
+            byte[] frame = new byte[len];
+            frame[0] = 0x01; frame[1] = 0x20; frame[2] = 0x03;
+            frame[3] = (byte)(len >> 8); frame[4] = (byte)len;
+            frame[5] = (byte)(AppId >> 8); frame[6] = (byte)AppId;
+            frame[7] = (byte)(devId >> 8); frame[8] = (byte)devId;
+            frame[10] = cmd;
+            data.CopyTo(frame, 11);
+            frame[len - 1] = 0x40;
+            lock (stream)
+                stream.Write(frame, 0, len);
+        }
+    }
+}
