@@ -262,6 +262,7 @@ namespace MatrixUpdate
                         pbar.Value = 0;//reset the pbar response to the network
                         lbprecent.Text = "DSP firmware updating successfully....";
                         UpdateInfo("Update completed...");
+                        UpdateIndexLed(3);
                         MainWindow.GetInstance().BeginRefresh();
                         XCoreData.coreData.resetUpdateFalg();
                         // Blocks the thread that delivered the message for DELAYS ms (3 s).

@@ -20,12 +20,26 @@ namespace MixerDevice
         public const int DefaultPort = 5000;
 
         const byte CMD_Scan = 0x03, CMD_AddressRecall = 0x21;
+        const byte CMD_McuReset = 0xEE, CMD_McuReady = 0xEF, CMD_McuBlock = 0xF0, CMD_McuFinish = 0xF1;
+        const byte CMD_DspBegin = 0xF2, CMD_DspBlock = 0xF3, CMD_DspFinish = 0xF5;
+        const int BlockLength = 1024;
         const int AnyID = 0xFFFF;
 
         public int AppId { get; } = 0x0102;
         public int DeviceId { get; } = 0x0305;
         public string Name { get; } = "Matrix Mixer 808";
         public int Port { get; private set; }
+        /// <summary>
+        /// Where its second controller answers: the high byte of DeviceId, low byte 128.
+        /// </summary>
+        public int Mcu2Id => (DeviceId & 0xFF00) + 128;
+
+        /// <summary>
+        /// The images it was last sent, block by block; the DSP's starts from a pattern of its own.
+        /// </summary>
+        public byte[] Mcu { get; private set; } = new byte[0];
+        public byte[] Mcu2 { get; private set; } = new byte[0];
+        public byte[] Dsp { get; private set; } = pattern(50000, 7);
 
         private readonly TcpListener listener;
 
@@ -101,7 +115,55 @@ namespace MixerDevice
                 byte[] name = new byte[16];
                 Encoding.ASCII.GetBytes(Name, 0, Math.Min(Name.Length, 16), name, 0);
                 send(stream, CMD_AddressRecall, DeviceId, name);
+                return;
             }
+            bool toMcu2 = devId == Mcu2Id;
+            if (appId != AppId || (devId != DeviceId && !toMcu2))
+                return;
+            int n = frame[11] * 100 + frame[12];
+            switch (cmd)
+            {
+                case CMD_McuReset:
+                    send(stream, cmd, devId, new byte[0]);
+                    break;
+                case CMD_McuReady:
+                    // n is the number of blocks to come.
+                    if (toMcu2) Mcu2 = new byte[n * BlockLength]; else Mcu = new byte[n * BlockLength];
+                    send(stream, cmd, devId, new byte[0]);
+                    break;
+                case CMD_McuBlock:
+                    takeBlock(stream, frame, toMcu2 ? Mcu2 : Mcu, CMD_McuFinish, devId);
+                    break;
+                case CMD_DspBegin:
+                    // n is the index of the last block.
+                    Dsp = new byte[(n + 1) * BlockLength];
+                    send(stream, cmd, devId, new byte[0]);
+                    break;
+                case CMD_DspBlock:
+                    takeBlock(stream, frame, Dsp, CMD_DspFinish, devId);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the block whose index is at 11 and 12, answers with that index, and reports the
+        /// finish after the image's last block.
+        /// </summary>
+        private void takeBlock(Stream stream, byte[] frame, byte[] image, byte finish, int devId)
+        {
+            int index = frame[11] * 100 + frame[12];
+            Array.Copy(frame, 13, image, index * BlockLength, BlockLength);
+            send(stream, frame[10], devId, new byte[] { frame[11], frame[12] });
+            if ((index + 1) * BlockLength == image.Length)
+                send(stream, finish, devId, new byte[0]);
+        }
+
+        private static byte[] pattern(int length, int step)
+        {
+            byte[] data = new byte[length];
+            for (int i = 0; i < length; i++)
+                data[i] = (byte)(i * step + i / 256);
+            return data;
         }
 
         /// <summary>
