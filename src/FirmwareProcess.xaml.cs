@@ -289,6 +289,8 @@ namespace MatrixUpdate
                     // Export progress goes through the fixed 33-chunk overload, not the bar
                     // maximum.
                     updatePrecent(index, lbprecent);
+                    if (index == FinalConst.Memory_Max_Package - 1)
+                        popupDialogForChoose();
                 }
 
             }

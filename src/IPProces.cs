@@ -54,6 +54,14 @@ namespace MatrixUpdate
                 case FinalConst.CMD_DSP_Finish_PROGRAM:
                     notifyUpdate(FirmwareUpdateMSG.FM_DSPFinish, 0);
                     break;
+                case FinalConst.CMD_MemoryExportAck:
+                    XCoreData.coreData.pushMemoryData_toExport(frame);
+                    CMDSender.sendMsgWithoutData(FinalConst.FirmwareUpdateClass, FinalConst.USER_MSG_Memory_ReadWrite, FinalConst.MSG_Memory_Export, frame[11]);
+                    break;
+                case FinalConst.CMD_MemoryImport:
+                    if (frame[11] + 1 < FinalConst.Memory_Max_Package)
+                        CMDSender.sendCMD_ImportMemory(frame[11] + 1);
+                    break;
             }
         }
 

@@ -22,7 +22,8 @@ namespace MixerDevice
         const byte CMD_Scan = 0x03, CMD_AddressRecall = 0x21;
         const byte CMD_McuReset = 0xEE, CMD_McuReady = 0xEF, CMD_McuBlock = 0xF0, CMD_McuFinish = 0xF1;
         const byte CMD_DspBegin = 0xF2, CMD_DspBlock = 0xF3, CMD_DspFinish = 0xF5;
-        const int BlockLength = 1024;
+        const byte CMD_MemoryExport = 0x66, CMD_MemoryExportAck = 0x6A, CMD_MemoryImport = 0x69;
+        const int BlockLength = 1024, MemoryChunks = 33, ChunkLength = 3005;
         const int AnyID = 0xFFFF;
 
         public int AppId { get; } = 0x0102;
@@ -40,6 +41,11 @@ namespace MixerDevice
         public byte[] Mcu { get; private set; } = new byte[0];
         public byte[] Mcu2 { get; private set; } = new byte[0];
         public byte[] Dsp { get; private set; } = pattern(50000, 7);
+
+        /// <summary>
+        /// Its memory, 33 chunks of 3005 bytes, from a pattern of its own until an import.
+        /// </summary>
+        public byte[] Memory { get; } = pattern(MemoryChunks * ChunkLength, 13);
 
         private readonly TcpListener listener;
 
@@ -141,6 +147,20 @@ namespace MixerDevice
                     break;
                 case CMD_DspBlock:
                     takeBlock(stream, frame, Dsp, CMD_DspFinish, devId);
+                    break;
+                case CMD_MemoryExport:
+                    for (int chunk = 0; chunk < MemoryChunks; chunk++)
+                    {
+                        byte[] data = new byte[1 + ChunkLength];
+                        data[0] = (byte)chunk;
+                        Array.Copy(Memory, chunk * ChunkLength, data, 1, ChunkLength);
+                        send(stream, CMD_MemoryExportAck, devId, data);
+                    }
+                    break;
+                case CMD_MemoryImport:
+                    // The chunk index at 11, its memory from 12.
+                    Array.Copy(frame, 12, Memory, frame[11] * ChunkLength, ChunkLength);
+                    send(stream, cmd, devId, new byte[] { frame[11] });
                     break;
             }
         }
