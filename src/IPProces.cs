@@ -54,6 +54,13 @@ namespace MatrixUpdate
                 case FinalConst.CMD_DSP_Finish_PROGRAM:
                     notifyUpdate(FirmwareUpdateMSG.FM_DSPFinish, 0);
                     break;
+                case FinalConst.CMD_Read_DSPCode:
+                    XCoreData.coreData.pushDspData_toExport(frame);
+                    XCoreData.coreData.iReciveDspFirmware_withPindex(blockIndex(frame));
+                    CMDSender.sendMsgWithoutData(FinalConst.DspReadFormClass, FinalConst.USER_MSG_DSP_FirmwareRead, FinalConst.MSG_DSP_Reading, blockIndex(frame));
+                    if (XCoreData.coreData.isDsp_Recev_Finish())
+                        CMDSender.sendMsgWithoutData(FinalConst.DspReadFormClass, FinalConst.USER_MSG_DSP_FirmwareRead, FinalConst.MSG_DSP_ReadFinish, 0);
+                    break;
                 case FinalConst.CMD_MemoryExportAck:
                     XCoreData.coreData.pushMemoryData_toExport(frame);
                     CMDSender.sendMsgWithoutData(FinalConst.FirmwareUpdateClass, FinalConst.USER_MSG_Memory_ReadWrite, FinalConst.MSG_Memory_Export, frame[11]);

@@ -22,6 +22,8 @@ namespace MixerDevice
         const byte CMD_Scan = 0x03, CMD_AddressRecall = 0x21;
         const byte CMD_McuReset = 0xEE, CMD_McuReady = 0xEF, CMD_McuBlock = 0xF0, CMD_McuFinish = 0xF1;
         const byte CMD_DspBegin = 0xF2, CMD_DspBlock = 0xF3, CMD_DspFinish = 0xF5;
+        const byte CMD_ReadDsp = 0xF4;
+        const int DspReadBlocks = 400, DspReadLength = 256;
         const byte CMD_MemoryExport = 0x66, CMD_MemoryExportAck = 0x6A, CMD_MemoryImport = 0x69;
         const int BlockLength = 1024, MemoryChunks = 33, ChunkLength = 3005;
         const int AnyID = 0xFFFF;
@@ -147,6 +149,21 @@ namespace MixerDevice
                     break;
                 case CMD_DspBlock:
                     takeBlock(stream, frame, Dsp, CMD_DspFinish, devId);
+                    break;
+                case CMD_ReadDsp:
+                    // The DSP image, padded with 0xFF, in 400 blocks of 256 bytes.
+                    for (int block = 0; block < DspReadBlocks; block++)
+                    {
+                        byte[] data = new byte[2 + DspReadLength];
+                        data[0] = (byte)(block / 100);
+                        data[1] = (byte)(block % 100);
+                        for (int i = 0; i < DspReadLength; i++)
+                        {
+                            int at = block * DspReadLength + i;
+                            data[2 + i] = at < Dsp.Length ? Dsp[at] : (byte)0xFF;
+                        }
+                        send(stream, cmd, devId, data);
+                    }
                     break;
                 case CMD_MemoryExport:
                     for (int chunk = 0; chunk < MemoryChunks; chunk++)
