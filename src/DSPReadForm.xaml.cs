@@ -122,6 +122,7 @@ namespace MatrixUpdate
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
+            m_MsgRecver.WndProc -= WindowMsg_recevierWndProc;
 
             this.DialogResult = true;//必加代码
         }

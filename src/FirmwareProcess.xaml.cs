@@ -45,7 +45,7 @@ namespace MatrixUpdate
 
         /// <summary>
         /// Static, so the receiver and the clock below outlive any one window, and every
-        /// constructed window adds its own handlers to them.
+        /// constructed window adds its own handlers to them, and takes them off as it closes.
         /// </summary>
         private static MessageReceiver m_MsgRecver = new MessageReceiver("FirmwareUpdateWindow", "FirmwareUpdateWindow");
 
@@ -443,11 +443,15 @@ namespace MatrixUpdate
         }
 
         /// <summary>
-        /// Stops and closes the loop timer so it no longer fires after the window closes.
+        /// Stops and closes the loop timer so it no longer fires after the window closes, and
+        /// takes this window's handlers off the shared receiver and clock.
         /// </summary>
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             clearTimer();
+            m_MsgRecver.WndProc -= this.WindowMsg_recevierWndProc;
+            rclock.countDownEvent -= clockCountDown;
+            rclock.clockOverEvent -= clockOverProces;
             // Setting DialogResult requires the window to have been opened with ShowDialog.
             DialogResult = true;
         }
