@@ -11,8 +11,8 @@ namespace CommLibrary
     {
         public event EventHandler<MessageEventArgs> WndProc;
 
-        public string ClassName { get; private set; }
-        public string Title { get; private set; }
+        internal string ClassName { get; }
+        internal string Title { get; }
         private readonly SynchronizationContext context;
 
         public MessageReceiver(string className, string title)

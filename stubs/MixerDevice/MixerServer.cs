@@ -30,7 +30,7 @@ namespace MixerDevice
 
         public int AppId { get; } = 0x0102;
         public int DeviceId { get; } = 0x0305;
-        public string Name { get; } = "Matrix Mixer 808";
+        public string Name { get; } = "Stand-in Mixer";
         public int Port { get; private set; }
         /// <summary>
         /// Where its second controller answers: the high byte of DeviceId, low byte 128.
@@ -66,26 +66,14 @@ namespace MixerDevice
             accept.Start();
         }
 
-        public void Stop()
-        {
-            listener.Stop();
-        }
-
         private void acceptLoop()
         {
-            try
+            while (true)
             {
-                while (true)
-                {
-                    TcpClient client = listener.AcceptTcpClient();
-                    Thread serve = new Thread(() => serveClient(client));
-                    serve.IsBackground = true;
-                    serve.Start();
-                }
-            }
-            catch (SocketException)
-            {
-                // Stop() ends the listener.
+                TcpClient client = listener.AcceptTcpClient();
+                Thread serve = new Thread(() => serveClient(client));
+                serve.IsBackground = true;
+                serve.Start();
             }
         }
 
