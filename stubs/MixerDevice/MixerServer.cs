@@ -128,7 +128,7 @@ namespace MixerDevice
                     send(stream, cmd, devId, new byte[0]);
                     break;
                 case CMD_McuBlock:
-                    takeBlock(stream, frame, toMcu2 ? Mcu2 : Mcu, CMD_McuFinish, devId);
+                    takeBlock(stream, frame, n, toMcu2 ? Mcu2 : Mcu, CMD_McuFinish, devId);
                     break;
                 case CMD_DspBegin:
                     // n is the index of the last block.
@@ -136,7 +136,7 @@ namespace MixerDevice
                     send(stream, cmd, devId, new byte[0]);
                     break;
                 case CMD_DspBlock:
-                    takeBlock(stream, frame, Dsp, CMD_DspFinish, devId);
+                    takeBlock(stream, frame, n, Dsp, CMD_DspFinish, devId);
                     break;
                 case CMD_ReadDsp:
                     // The DSP image, padded with 0xFF, in 400 blocks of 256 bytes.
@@ -171,12 +171,11 @@ namespace MixerDevice
         }
 
         /// <summary>
-        /// Keeps the block whose index is at 11 and 12, answers with that index, and reports the
-        /// finish after the image's last block.
+        /// Keeps the block of this index, answers with the index, and reports the finish after the
+        /// image's last block.
         /// </summary>
-        private void takeBlock(Stream stream, byte[] frame, byte[] image, byte finish, int devId)
+        private void takeBlock(Stream stream, byte[] frame, int index, byte[] image, byte finish, int devId)
         {
-            int index = frame[11] * 100 + frame[12];
             Array.Copy(frame, 13, image, index * BlockLength, BlockLength);
             send(stream, frame[10], devId, new byte[] { frame[11], frame[12] });
             if ((index + 1) * BlockLength == image.Length)
@@ -206,8 +205,7 @@ namespace MixerDevice
             frame[10] = cmd;
             data.CopyTo(frame, 11);
             frame[len - 1] = 0x40;
-            lock (stream)
-                stream.Write(frame, 0, len);
+            stream.Write(frame, 0, len);
         }
     }
 }
