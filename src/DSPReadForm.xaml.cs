@@ -43,6 +43,7 @@ namespace MatrixUpdate
                     {
                         pbar.Value = FinalConst.MAX_DSP_Package;
                         rdspLb.Content = "100%";
+                        readDSPBtn.IsEnabled = true;
                         popupDialogForChoose();
                     }
                     break;     

@@ -268,9 +268,16 @@ namespace MatrixUpdate
                         // Blocks the thread that delivered the message for DELAYS ms (3 s).
                         System.Threading.Thread.Sleep(DELAYS);
                         break;
+                    // A flash error ends the chain: the device is addressed again by its own ID
+                    // and the Update button can start it anew.
                     case (int)FirmwareUpdateMSG.FM_Error_MCUFlush:
-                        break;
                     case (int)FirmwareUpdateMSG.FM_Error_DSPFlush:
+                        mcuLoopTimer.Stop();
+                        XCoreData.coreData.Device_ID = XCoreData.coreData.backDevice_ID;
+                        XCoreData.coreData.resetUpdateFalg();
+                        updateBtn.IsEnabled = true;
+                        UpdateInfo((mystr.preWph == (int)FirmwareUpdateMSG.FM_Error_MCUFlush ? "MCU" : "DSP") + " firmware flash error, update stopped.");
+                        MessageBox.Show(lbprecent.Text);
                         break;
                 }
             }
@@ -639,7 +646,7 @@ namespace MatrixUpdate
         #region firmware  version info display 
         public  string getFirmwareVerStr()
         {
-            return string.Format("\nDsp Ver: {1} Mcu Ver: {0}  McuII Ver: {2}",
+            return string.Format("\nDsp Ver: {0} Mcu Ver: {1}  McuII Ver: {2}",
                 XCoreData.coreData.m_fileWareVer[FinalConst.FVM_FDSP], XCoreData.coreData.m_fileWareVer[FinalConst.FVM_MCUI],
                 XCoreData.coreData.m_fileWareVer[FinalConst.FVM_FMCUII]);
         }
