@@ -87,7 +87,7 @@ namespace MatrixUpdate
 
         public static void sendCMD_DSP_FirmwareUpdate(int index, byte[] fileData,int appID ,int deviceID )
         {
-            int cLen = 1039;
+            int cLen = FinalConst.Firmware_DSP_TransLen;
             LCommand cmd = new LCommand(cLen, FinalConst.CMD_DSP_DO_PROGRAM);
             //head
             cmd.ID_Machine = appID;
@@ -104,7 +104,7 @@ namespace MatrixUpdate
 
         public static void sendCMD_MCU_FirmwareUpdate(int index, byte[] fileData,int appID ,int deviceID )
         {
-            int cLen = 1039;
+            int cLen = FinalConst.Firmware_MCU_TransLen;
             LCommand cmd = new LCommand(cLen, FinalConst.CMD_MCU_DO_PROGRAM);
            //head
             cmd.ID_Machine =appID;
@@ -163,7 +163,7 @@ namespace MatrixUpdate
 
         public static void sendCMD_ImportAllMemory(byte[] rData ,int appID ,int deviceID)
         {
-            int cLen = 3019;
+            int cLen = FinalConst.Meory_Per_Packeg_len;
             LCommand cmd = new LCommand(cLen, FinalConst.CMD_MemoryImport);
             //head
             cmd.ID_Machine = appID;
@@ -177,8 +177,8 @@ namespace MatrixUpdate
         }
         public static void sendCMD_ImportMemory(int index )
         {
-             byte[] rData = new byte[3019];
-             Array.Copy(XCoreData.coreData.m_meoryRead, index*3019, rData, 0, 3019);
+             byte[] rData = new byte[FinalConst.Meory_Per_Packeg_len];
+             Array.Copy(XCoreData.coreData.m_meoryRead, index*FinalConst.Meory_Per_Packeg_len, rData, 0, FinalConst.Meory_Per_Packeg_len);
             sendCMD_ImportAllMemory(rData,XCoreData.coreData.APP_ID,XCoreData.coreData.Device_ID);
 
         }

@@ -14,7 +14,7 @@ namespace MatrixUpdate
     /// </summary>
     public partial class DSPReadForm : Window
     {
-        static MessageReceiver m_MsgRecver = new MessageReceiver("DSPReadWindow", "ReadDsp from Device Form");
+        static MessageReceiver m_MsgRecver = new MessageReceiver(FinalConst.DspReadFormClass, "ReadDsp from Device Form");
         SaveFileDialog saveDlg = new SaveFileDialog();
         
         public DSPReadForm()

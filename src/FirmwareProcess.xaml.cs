@@ -35,19 +35,19 @@ namespace MatrixUpdate
         /// Message ID of the stage and progress notifications handled in WindowMsg_recevierWndProc,
         /// where preWph carries the stage and preWpl its number.
         /// </summary>
-        private const uint WFP_ModualNotify = 1026;
+        private const uint WFP_ModualNotify = FinalConst.USER_MSG_MCU_FirmwareUpdate;
         /// <summary>
         /// Message ID for memory-export progress; only preWph equal to Type_Export_Progress is
         /// acted on.
         /// </summary>
-        private const uint WFP_CollectingExport = 1029; //Collect progress
-        private const int Type_Export_Progress = 776;
+        private const uint WFP_CollectingExport = FinalConst.USER_MSG_Memory_ReadWrite; //Collect progress
+        private const int Type_Export_Progress = FinalConst.MSG_Memory_Export;
 
         /// <summary>
         /// Static, so the receiver and the clock below outlive any one window, and every
         /// constructed window adds its own handlers to them, and takes them off as it closes.
         /// </summary>
-        private static MessageReceiver m_MsgRecver = new MessageReceiver("FirmwareUpdateWindow", "FirmwareUpdateWindow");
+        private static MessageReceiver m_MsgRecver = new MessageReceiver(FinalConst.FirmwareUpdateClass, "FirmwareUpdateWindow");
 
         private static ReverClock rclock = new ReverClock(DelayWaitTime);
 
@@ -112,9 +112,9 @@ namespace MatrixUpdate
 
             // The labels follow the m_fileWare layout: index 0 is MCU, 2 is MCU 1763 (shown as
             // MCU2) and 1 is DSP.
-            lab0.Text += "_V" + XCoreData.coreData.m_fileWareVer[0];
-            lab1.Text += "_V" + XCoreData.coreData.m_fileWareVer[2];
-            lab2.Text += "_V" + XCoreData.coreData.m_fileWareVer[1];
+            lab0.Text += "_V" + XCoreData.coreData.m_fileWareVer[FinalConst.FVM_MCUI];
+            lab1.Text += "_V" + XCoreData.coreData.m_fileWareVer[FinalConst.FVM_FMCUII];
+            lab2.Text += "_V" + XCoreData.coreData.m_fileWareVer[FinalConst.FVM_FDSP];
         }
         /// <summary>
         /// Turns all four lights gray and then lights conLed0 to conLed3 by name. The index must be
@@ -153,7 +153,7 @@ namespace MatrixUpdate
                     case (int)FirmwareUpdateMSG.FM_StartMCU2:
                         UpdateInfo("MCU2 IAP...");
                         mcuLoopTimer.Start();
-                        UpdateIndexLed(1);   
+                        UpdateIndexLed(FinalConst.FVM_MCUII);   
                         break;
 
                     // preWpl is the number of blocks to send, used as the bar maximum so
@@ -197,19 +197,19 @@ namespace MatrixUpdate
                         UpdateInfo("MCU firmware updating successfully....");
                         System.Diagnostics.Debug.WriteLine("MCU firmware updating successfully....");
                         System.Diagnostics.Debug.WriteLine("XCoreData.coreData.isMCU1763():" + XCoreData.coreData.isMCU1763());
-                        System.Diagnostics.Debug.WriteLine(" XCoreData.coreData.m_updateFlag[FinalConst.FVM_MCUI]:" + XCoreData.coreData.m_updateFlag[0]);
+                        System.Diagnostics.Debug.WriteLine(" XCoreData.coreData.m_updateFlag[FinalConst.FVM_MCUI]:" + XCoreData.coreData.m_updateFlag[FinalConst.FVM_MCUI]);
 
                         // First MCU finish: Device_ID is still the main controller, and flag 0 is
                         // still 0 because the Update button reset the flags.
-                        if ((!XCoreData.coreData.isMCU1763()) && (XCoreData.coreData.m_updateFlag[0] == 0))
+                        if ((!XCoreData.coreData.isMCU1763()) && (XCoreData.coreData.m_updateFlag[FinalConst.FVM_MCUI] == 0))
                         {
                             //here mean main mcu update finish,
-                            XCoreData.coreData.m_updateFlag[0] = 1;
+                            XCoreData.coreData.m_updateFlag[FinalConst.FVM_MCUI] = 1;
 
                             System.Diagnostics.Debug.WriteLine("XCoreData.coreData.firmware_loaded[FinalConst.FVM_FMCUII]:" + XCoreData.coreData.firmware_loaded[FinalConst.FVM_FMCUII]);
                             lbprecent.Text = "MCU firmware updating successfully....";
                             UpdateInfo("MCU firmware updating successfully....");
-                            XCoreData.coreData.m_updateFlag[0] = 1;
+                            XCoreData.coreData.m_updateFlag[FinalConst.FVM_MCUI] = 1;
                             //is MCUII exist ; 
                             if (XCoreData.coreData.firmware_loaded[FinalConst.FVM_FMCUII])
                             {
@@ -337,7 +337,7 @@ namespace MatrixUpdate
             {
                 System.Diagnostics.Debug.WriteLine("you choose yes item to save");
                 saveDlg.InitialDirectory = System.AppDomain.CurrentDomain.BaseDirectory;
-                saveDlg.Filter = "Memory File|*.Memy";
+                saveDlg.Filter = FinalConst.FILE_MEMORY_Filter;
                 saveDlg.OverwritePrompt = true;
                 if (saveDlg.ShowDialog() == true)
                 {
@@ -353,7 +353,7 @@ namespace MatrixUpdate
         /// </summary>
         public void updatePrecent(int index, TextBlock lb)
         {
-            int mx = 33;
+            int mx = FinalConst.Memory_Max_Package;
             double per = ((double)index + 1) / (double)mx;
             int prec = (int)(per * 100);
             lb.Text = string.Format("{0}%", prec);
@@ -559,8 +559,8 @@ namespace MatrixUpdate
                 {
                     for (int n = 0; n < XCoreData.coreData.firmware_segment[flag]; n++)
                     {
-                        byte[] mper = new byte[1024];
-                        Array.Copy(XCoreData.coreData.m_fileWare[flag], n * 1024, mper, 0, 1024);
+                        byte[] mper = new byte[FinalConst.Firmware_Max_len];
+                        Array.Copy(XCoreData.coreData.m_fileWare[flag], n * FinalConst.Firmware_Max_len, mper, 0, FinalConst.Firmware_Max_len);
                         System.Diagnostics.Debug.WriteLine(BitConverter.ToString(mper));
                     }
                 }
@@ -578,7 +578,7 @@ namespace MatrixUpdate
         {
             System.Diagnostics.Debug.WriteLine("load memory from local");
             openDlg.InitialDirectory = System.AppDomain.CurrentDomain.BaseDirectory;
-            openDlg.Filter = "Memory File|*.Memy";
+            openDlg.Filter = FinalConst.FILE_MEMORY_Filter;
             openDlg.CheckFileExists = true;
             if (openDlg.ShowDialog() == true)
             {

@@ -17,7 +17,7 @@ namespace MatrixUpdate
         public string[] m_fileWareName = null;   //file name
        
 
-        public byte[] dspReadStatus = new byte[400]; //for reading export dsp configurations
+        public byte[] dspReadStatus = new byte[FinalConst.MAX_DSP_Package]; //for reading export dsp configurations
         public byte[] m_dspRead = new byte[100 * 1024]; //for reading export dsp configurations
         
         
@@ -33,10 +33,10 @@ namespace MatrixUpdate
         public byte[][] m_fileWare = new byte[FinalConst.MaxFileWareNum][];//for files loaded from local
 
         //firmware data segment count 
-        public int[] firmware_segment = new int[3];
+        public int[] firmware_segment = new int[FinalConst.MaxFileWareNum];
 
         //file loaded flag
-        public bool[] firmware_loaded = new bool[3];
+        public bool[] firmware_loaded = new bool[FinalConst.MaxFileWareNum];
 
         public string SoftwareName;
         public string Ver;          
@@ -68,7 +68,7 @@ namespace MatrixUpdate
         public void setDevID1763(ushort mdevid)
         {
             // Keeps the high byte and sets the low byte to 128, for example 0x0305 gives 0x0380.
-            devid1763 = (ushort)( mdevid & 0xFF00);
+            devid1763 = (ushort)( mdevid & F16Header);
             devid1763 +=128;
             System.Diagnostics.Debug.WriteLine("devid1763 is  " + devid1763.ToString("X4"));
         }
@@ -102,22 +102,22 @@ namespace MatrixUpdate
         public void pushDspData_toExport(List<byte> mdata)
         {
             //firstly , acquire bolck
-            if (mdata.Count >= 13 + 256)
+            if (mdata.Count >= FinalConst.DSP_Header_index_begin + FinalConst.MAX_DSP_Read_OneSeg)
             {
                 int index = mdata[11] * 100 + mdata[12];
-                if (index >= 0 && index < m_dspRead.Length / 256)
-                    mdata.CopyTo(13, m_dspRead, index * 256, 256);
+                if (index >= 0 && index < m_dspRead.Length / FinalConst.MAX_DSP_Read_OneSeg)
+                    mdata.CopyTo(FinalConst.DSP_Header_index_begin, m_dspRead, index * FinalConst.MAX_DSP_Read_OneSeg, FinalConst.MAX_DSP_Read_OneSeg);
             }
         }
         #region for export memory data , 3019*33
         public void pushMemoryData_toExport(List<byte> mdata)
         {
             //99627
-            if (mdata.Count == 3019)
+            if (mdata.Count == FinalConst.Meory_Per_Packeg_len)
             {
                 int index = mdata[11];
-                if (index < 33)
-                    mdata.CopyTo(0, m_meoryRead, index * 3019, 3019);
+                if (index < FinalConst.Memory_Max_Package)
+                    mdata.CopyTo(0, m_meoryRead, index * FinalConst.Meory_Per_Packeg_len, FinalConst.Meory_Per_Packeg_len);
             }
         }
         #endregion
@@ -125,7 +125,7 @@ namespace MatrixUpdate
 
         public void cxhDSP_readData()
         {
-            Array.Clear(dspReadStatus, 0, 400);
+            Array.Clear(dspReadStatus, 0, FinalConst.MAX_DSP_Package);
             Array.Clear(m_dspRead, 0, 100 * 1024);
         }
 
@@ -135,7 +135,7 @@ namespace MatrixUpdate
         public bool isDsp_Recev_Finish()
         {
             bool ret = true;
-            for (int i = 0; i < 400; i++)
+            for (int i = 0; i < FinalConst.MAX_DSP_Package; i++)
             {
                 if (dspReadStatus[i] == 0)
                 {
@@ -147,26 +147,26 @@ namespace MatrixUpdate
         }
         public void iReciveDspFirmware_withPindex(int index)
         {
-            if (index >= 0 && index < 400)
+            if (index >= 0 && index < FinalConst.MAX_DSP_Package)
                 dspReadStatus[index] = 1;
         }
 
         public void resetUpdateFalg()
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < FinalConst.MaxFileWareNum; i++)
             {
                 m_updateFlag[i] = 0;
             }
         }
         private void createFirmwareData()
         {
-            m_fileWareVer = new string[3];
-            m_fileWareName = new string[3];
+            m_fileWareVer = new string[FinalConst.MaxFileWareNum];
+            m_fileWareName = new string[FinalConst.MaxFileWareNum];
             // The field initializers already allocated firmware_segment and firmware_loaded, so in
             // practice only m_updateFlag is created here.
-            if (m_updateFlag == null) m_updateFlag = new byte[3];
-            if (firmware_segment == null) firmware_segment = new int[3];
-            if (firmware_loaded == null) firmware_loaded = new bool[3];
+            if (m_updateFlag == null) m_updateFlag = new byte[FinalConst.MaxFileWareNum];
+            if (firmware_segment == null) firmware_segment = new int[FinalConst.MaxFileWareNum];
+            if (firmware_loaded == null) firmware_loaded = new bool[FinalConst.MaxFileWareNum];
         }
         public byte[] getArayData(int flag, int index)
         {
@@ -175,9 +175,9 @@ namespace MatrixUpdate
             // A negative index reads block 0. Reading past the end of m_fileWare[flag] makes
             // Array.Copy throw.
             if (index < 0) start = 0;
-            byte[] temp = new byte[1024];
+            byte[] temp = new byte[FinalConst.Firmware_Max_len];
 
-            Array.Copy(m_fileWare[flag], start * 1024, temp, 0, 1024);
+            Array.Copy(m_fileWare[flag], start * FinalConst.Firmware_Max_len, temp, 0, FinalConst.Firmware_Max_len);
             return temp;
         }
       
@@ -194,7 +194,7 @@ namespace MatrixUpdate
             byte defaultval = 0xff;
             // The buffer is the segment count times 1024. Repeat fills every byte with 0xFF before
             // the file data is copied over it.
-            int nLen = IOBinaryOperation.calcDataSegments_fromFileLen(len) * 1024;
+            int nLen = IOBinaryOperation.calcDataSegments_fromFileLen(len) * FinalConst.Firmware_Max_len;
             System.Diagnostics.Debug.WriteLine("new array length is : {0} -----------------------------", nLen);
             m_fileWare[flag] = new byte[nLen];
             System.Collections.ArrayList.Repeat(defaultval, nLen).CopyTo(m_fileWare[flag], 0);
