@@ -29,7 +29,6 @@ namespace MatrixUpdate
             cmd.ID_Machine = appID;
             cmd.Device_ID = deviceID;
            
-            byte[] cmdArray = new byte[len];
 
             
             byte[] argDdata = new byte[4] { 0x0, 0x0, 0x0, 0x0 };
@@ -39,7 +38,7 @@ namespace MatrixUpdate
             
             argDdata[3] = 0x01;
                        
-            cmdArray  = cmd.getPackage_withDataArray(argDdata);
+            byte[] cmdArray = cmd.getPackage_withDataArray(argDdata);
             MethodBase method = new StackTrace().GetFrame(0).GetMethod();
              
             IPProces.printAryByte(method.Name+": command cmd byte:-- ", cmdArray);
@@ -57,8 +56,7 @@ namespace MatrixUpdate
             cmd.ID_Machine = appID;
             cmd.Device_ID = deviceID;
             
-            byte[] cmdArray = new byte[cLen];
-            cmdArray = cmd.getPackage_withoutDataArray();
+            byte[] cmdArray = cmd.getPackage_withoutDataArray();
  
             IPProces.printAryByte("sendCMD_MCU_GotoRest command cmd byte:-- ", cmdArray);
 
@@ -74,12 +72,11 @@ namespace MatrixUpdate
              cmd.Device_ID = deviceID;
  
             
-            byte[] cmdArray = new byte[cLen];
             byte[] tArrayData = new byte[2];
             tArrayData[0] = (byte)(totalSeg/100);
             tArrayData[1] = (byte)( totalSeg % 100);
             
-            cmdArray = cmd.getPackage_withDataArray(tArrayData);
+            byte[] cmdArray = cmd.getPackage_withDataArray(tArrayData);
             IPProces.printAryByte("send cmd dsp goto reset command cmd byte:-- ", cmdArray);
 
                 NetCilent.netCilent.sendByte(cmdArray);
@@ -93,9 +90,8 @@ namespace MatrixUpdate
             cmd.ID_Machine = appID;
             cmd.Device_ID = deviceID;
            
-            byte[] cmdArray = new byte[cLen];
 
-            cmdArray = cmd.getPackage_withDataArray(fileData, index);
+            byte[] cmdArray = cmd.getPackage_withDataArray(fileData, index);
 
             IPProces.printAryByte("cmd DSP send byte send  dsp firmwareUpdate-- ", cmdArray);
 
@@ -110,16 +106,11 @@ namespace MatrixUpdate
             cmd.ID_Machine =appID;
             cmd.Device_ID = deviceID;
             
-            byte[] cmdArray = new byte[cLen];
             
             Debug.WriteLine("fileData.Length:" + fileData.Length);
 
             
-            byte crc_sum = fileData[0];
-            for (int i = 1; i < fileData.Length; i++)
-                crc_sum = (byte)(crc_sum ^ fileData[i]);
-
-            cmdArray = cmd.getPackage_withDataArray(fileData, index);
+            byte[] cmdArray = cmd.getPackage_withDataArray(fileData, index);
             IPProces.printAryByte("sendCMD_MCU_FirmwareUpdate command cmd byte send MCU firmwareUpdate-- ", cmdArray);
 
                 NetCilent.netCilent.sendByte(cmdArray);
@@ -134,10 +125,9 @@ namespace MatrixUpdate
             cmd.ID_Machine = appID;
             cmd.Device_ID = deviceID;
             
-            byte[] cmdArray = new byte[cLen];
             byte[] tArrayData = new byte[2] { 0x04, 0x00 };
 
-            cmdArray = cmd.getPackage_withDataArray(tArrayData);
+            byte[] cmdArray = cmd.getPackage_withDataArray(tArrayData);
             IPProces.printAryByte("command cmd byte:-- ", cmdArray);
 
                 NetCilent.netCilent.sendByte(cmdArray);
@@ -151,10 +141,9 @@ namespace MatrixUpdate
             //head
             cmd.ID_Machine = appID;
             cmd.Device_ID = deviceID;
-            byte[] cmdArray = new byte[cLen];
             
 
-            cmdArray = cmd.getPackage_withoutDataArray();
+            byte[] cmdArray = cmd.getPackage_withoutDataArray();
 
             IPProces.printAryByte("memory export to file command cmd byte:-- ", cmdArray);
 
@@ -168,10 +157,9 @@ namespace MatrixUpdate
             //head
             cmd.ID_Machine = appID;
             cmd.Device_ID = deviceID;
-            byte[] cmdArray = new byte[cLen];
 
            
-            cmdArray = cmd.getPackage_withDataMemory(rData);
+            byte[] cmdArray = cmd.getPackage_withDataMemory(rData);
             
                 NetCilent.netCilent.sendByte(cmdArray);
         }

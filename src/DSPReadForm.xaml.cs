@@ -27,9 +27,7 @@ namespace MatrixUpdate
         {
             if (e.Message == FinalConst.USER_MSG_DSP_FirmwareRead)//COPYDATASTRUCT结构将被传递过来
             {
-                COPYDATASTRUCT data = new COPYDATASTRUCT();
-                Type myType = data.GetType();
-                data = (COPYDATASTRUCT)Marshal.PtrToStructure(e.lParam, myType);
+                COPYDATASTRUCT data = Marshal.PtrToStructure<COPYDATASTRUCT>(e.lParam);
                 switch (data.preWph)
                 {
                     case FinalConst.MSG_DSP_Reading:

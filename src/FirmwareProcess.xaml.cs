@@ -140,11 +140,9 @@ namespace MatrixUpdate
         {
             if (e.Message == WFP_ModualNotify)
             {
-                COPYDATASTRUCT mystr = new COPYDATASTRUCT();
-                Type mytype = mystr.GetType();
                 // lParam points to a COPYDATASTRUCT that is copied into managed memory before its
                 // fields are read.
-                mystr = (COPYDATASTRUCT)System.Runtime.InteropServices.Marshal.PtrToStructure(e.lParam, mytype);
+                COPYDATASTRUCT mystr = System.Runtime.InteropServices.Marshal.PtrToStructure<COPYDATASTRUCT>(e.lParam);
                 switch (mystr.preWph)
                 {
                      
@@ -284,9 +282,7 @@ namespace MatrixUpdate
             else if (e.Message == WFP_CollectingExport)
             {
                 //here is for exporting all  memory progress display;
-                COPYDATASTRUCT mystr = new COPYDATASTRUCT();
-                Type mytype = mystr.GetType();
-                mystr = (COPYDATASTRUCT)System.Runtime.InteropServices.Marshal.PtrToStructure(e.lParam, mytype);
+                COPYDATASTRUCT mystr = System.Runtime.InteropServices.Marshal.PtrToStructure<COPYDATASTRUCT>(e.lParam);
                 // preWph is the export sub-type and preWpl the chunk index.
                 int subType = mystr.preWph;
                 if (subType == Type_Export_Progress)
@@ -354,7 +350,7 @@ namespace MatrixUpdate
         public void updatePrecent(int index, TextBlock lb)
         {
             int mx = FinalConst.Memory_Max_Package;
-            double per = ((double)index + 1) / (double)mx;
+            double per = ((double)index + 1) / mx;
             int prec = (int)(per * 100);
             lb.Text = string.Format("{0}%", prec);
         }
@@ -427,8 +423,7 @@ namespace MatrixUpdate
             ushort appid = XCoreData.coreData.APP_ID;
             //設備表
             ushort devid = XCoreData.coreData.Device_ID;
-            int fileLength = 0;
-            fileLength = XCoreData.coreData.firmware_segment[FinalConst.FVM_FMCUII];
+            int fileLength = XCoreData.coreData.firmware_segment[FinalConst.FVM_FMCUII];
             CMDSender.sendCMD_MCU_EnterReady(appid, devid, fileLength);
         }
         private void updateRadioType1_Checked(object sender, RoutedEventArgs e)
@@ -542,11 +537,9 @@ namespace MatrixUpdate
                 // Allocates segments × 1024 bytes filled with 0xFF, so any bytes past the file's
                 // end stay 0xFF.
                 XCoreData.coreData.initFirmwareData(len, flag);
-                byte[] tmp = new byte[len];
-
                 if (System.IO.File.Exists(filepath))
                 {
-                    tmp = IOBinaryOperation.readBinaryFile(filepath, len);
+                    byte[] tmp = IOBinaryOperation.readBinaryFile(filepath, len);
                     // Needs the padded buffer to be at least len bytes long.
                     Array.Copy(tmp, XCoreData.coreData.m_fileWare[flag], len);
                     isRet = true;
