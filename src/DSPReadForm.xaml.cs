@@ -86,7 +86,7 @@ namespace MatrixUpdate
             Button bt = (Button)sender;
             if (NetCilent.netCilent.isConnected())
             {
-                XCoreData.coreData.cxhDSP_readData();
+                XCoreData.coreData.clearDSP_readData();
 
                 CMDSender.sendCMD_DSP_FirmwareRead(XCoreData.coreData.APP_ID,XCoreData.coreData.Device_ID);
                 bt.IsEnabled = false;

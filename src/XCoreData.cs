@@ -123,7 +123,7 @@ namespace MatrixUpdate
         #endregion
 
 
-        public void cxhDSP_readData()
+        public void clearDSP_readData()
         {
             Array.Clear(dspReadStatus, 0, FinalConst.MAX_DSP_Package);
             Array.Clear(m_dspRead, 0, 100 * 1024);

@@ -14,7 +14,7 @@ namespace MatrixUpdate.Tests
             Notices.DspRead.Clear();
 
             // readDSPBtn_Click
-            data.cxhDSP_readData();
+            data.clearDSP_readData();
             CMDSender.sendCMD_DSP_FirmwareRead(data.APP_ID, data.Device_ID);
             for (int i = 0; i < FinalConst.MAX_DSP_Package; i++)
                 Assert.Equal((FinalConst.USER_MSG_DSP_FirmwareRead, FinalConst.MSG_DSP_Reading, i), Notices.DspRead.Next());
