@@ -41,7 +41,7 @@ namespace MatrixUpdate
                 {
                     if (stream == null) return null;
                     byte[] buffer = new byte[(int)stream.Length];
-                    stream.Read(buffer, 0, buffer.Length);
+                    stream.ReadExactly(buffer);
                     return Assembly.Load(buffer);
                 }
             }
